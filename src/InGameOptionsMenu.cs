@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InGameOptionsMenu : MonoBehaviour
+{
+	public static string doris = "KEY_PART_PLACEHOLDER";
+}
