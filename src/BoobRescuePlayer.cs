@@ -280,6 +280,8 @@ public class BoobRescuePlayer
 
 		if( PlayerPrefs.GetInt ( BoobRescueItem.EItemIdentifier.Health_Up_3.ToString() + "_unlocked", 0 ) > 0 )
 			BoobRescueItem.Item().UnlockItem(  BoobRescueItem.EItemIdentifier.Health_Up_3 );
+		if( PlayerPrefs.GetInt ( BoobRescueItem.EItemIdentifier.Bomb.ToString() + "_unlocked", 0 ) > 0 )
+			BoobRescueItem.Item().UnlockItem(  BoobRescueItem.EItemIdentifier.Bomb );
 
 		
 		if( PlayerPrefs.GetInt ( BoobRescueItem.EItemIdentifier.SlowTime.ToString() + "_purchased", 0 ) > 0 )
@@ -308,6 +310,8 @@ public class BoobRescuePlayer
 
 		if( PlayerPrefs.GetInt ( BoobRescueItem.EItemIdentifier.Health_Up_3.ToString() + "_purchased", 0 ) > 0 )
 			BoobRescueItem.Item().SetItemPurchased(  BoobRescueItem.EItemIdentifier.Health_Up_3 );
+		if( PlayerPrefs.GetInt ( BoobRescueItem.EItemIdentifier.Bomb.ToString() + "_purchased", 0 ) > 0 )
+			BoobRescueItem.Item().SetItemPurchased(  BoobRescueItem.EItemIdentifier.Bomb );
 
 		
 		if( PlayerPrefs.GetInt ( BoobRescueItem.EBoostIdentifier.SlowTime.ToString() + "_boostavailable", 0 ) > 0 )

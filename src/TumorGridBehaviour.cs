@@ -1422,7 +1422,6 @@ public class TumorGridBehaviour : MonoBehaviour {
 
 			// Reaching the shape target ends the round as soon as the winning chain is released.
 			if( ShapesToWin <= shapesMatched ){
-				points += newpoints;
 				GameEnd();
 			}
 		}

@@ -102,9 +102,13 @@ public class XRayScreen : BoobResuceScreen
 		m_TapProgressBar.SetBarProgress(Mathf.Clamp01(progress));
 	}
 
+	// A prompted tumour can still be tapped after the time ran out; that ended puzzle stays lost.
 	public void WinPuzzle()
 	{
-		EndPuzzle(true);
+		if (!m_Ended)
+		{
+			EndPuzzle(true);
+		}
 	}
 
 	/// <summary>

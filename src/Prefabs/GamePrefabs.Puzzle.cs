@@ -118,8 +118,9 @@ public static partial class GamePrefabs
 
 	/// <summary>
 	/// Ten chapters of three levels, loaded from Resources "World/Chapter1".."World/Chapter10".
-	/// Chapter 1 and its first level start unlocked; each later chapter needs three stars per
-	/// chapter before it and the upgrade shown on it. Every chapter adds one kind of special cell.
+	/// Chapter 1 and the first level of every chapter (nothing else unlocks it) start unlocked; each
+	/// later chapter needs three stars per chapter before it and the upgrade shown on it. Every
+	/// chapter adds one kind of special cell.
 	/// </summary>
 	static void BuildWorld()
 	{
@@ -140,7 +141,7 @@ public static partial class GamePrefabs
 				levelObject.AddComponent<SaveIdentifierString>().SaveIdentifier = "chapter_" + c + "_level_" + l;
 				BoobRescueLevel level = levelObject.AddComponent<BoobRescueLevel>();
 				level.m_Index = l;
-				level.m_Unlocked = c == 1 && l == 1;
+				level.m_Unlocked = l == 1;
 				level.m_ScratchTumorCount = Mathf.Min(4, 2 + (c - 1) / 3);
 				level.m_ScratchPuzzleDifficulty = 4 + c / 3;
 				level.m_ShapesNeededToWin = (c + l) / 2;

@@ -53,10 +53,10 @@ namespace Gamelogic.Grids
 					base.Grid = PointyHexGrid<TileCell>.Parallelogram(size.X, size.Y);
 					break;
 				case Shape.FatRectangle:
-					base.Grid = PointyHexGrid<TileCell>.ThinRectangle(size.X, size.Y);
+					base.Grid = PointyHexGrid<TileCell>.FatRectangle(size.X, size.Y);
 					break;
 				case Shape.ThinRectangle:
-					base.Grid = PointyHexGrid<TileCell>.FatRectangle(size.X, size.Y);
+					base.Grid = PointyHexGrid<TileCell>.ThinRectangle(size.X, size.Y);
 					break;
 				case Shape.Hexagon:
 					// The shapes from here on take the single Size, while the rectangular shapes

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Gamelogic.Grids;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// GameTest with a first start over an empty profile, after the test has set up the system
+/// language or the billing stand-in (both cleared by the engine reset).
+/// </summary>
+public abstract class BootTest : GameTest
+{
+	protected void Boot(Action setup)
+	{
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+		setup();
+		new BoobRescuePlayer();
+		Screens = Program.BuildScene();
+		Frames(0.1f);
+	}
+}
+
+public class ProfileTests : BootTest
+{
+	static BoobRescueItem Items { get { return BoobRescueItem.Item(); } }
+
+	static void Buy(BoobRescueItem.EItemIdentifier id)
+	{
+		Player.BuyItemFromShop(Items.GetItemDefinition(id));
+	}
+
+	/// <summary>
+	/// Plays the level until the current shape lies on plain cells of one colour, then drags it.
+	/// </summary>
+	void WinRound(BoobRescueLevel level)
+	{
+		StartRound(level);
+		List<TumorCell> shape = null;
+		for (int t = 0; t < 60 && shape == null; t++)
+		{
+			Frames(0.5f);
+			shape = FindShape();
+		}
+		Assert.NotNull(shape);
+		Drag(Positions(shape));
+		Frames(5f);
+	}
+
+	static List<TumorCell> FindShape()
+	{
+		GameObject spawner = GameObject.Find("ShapeSpawnerEasy(Clone)");
+		ShapeDefinition shape = spawner == null ? null : spawner.GetComponent<ShapeSpawner>().GetCurrentShape();
+		if (shape == null)
+			return null;
+		Vector2[] def = ShapeDefinitions.GetShapeDefinition(shape.m_Shape);
+		Dictionary<FlatHexPoint, TumorCell> board = Board();
+		foreach (TumorCell a in board.Values)
+		{
+			List<TumorCell> cells = def.Select(v => board.GetValueOrDefault(Point(a) + new FlatHexPoint((int)(v.x - def[0].x), (int)(v.y - def[0].y)))).ToList();
+			if (cells.All(c => c != null && c.IsTumor && !c.IsIced() && !c.IsBomb() && !c.IsDiamond() && !c.IsMultiplier2X() && c.ColorIndex == a.ColorIndex))
+			{
+				for (int i = 0; i < cells.Count; i++)
+				{
+					List<TumorCell> path = Walk(new List<TumorCell> { cells[i] }, cells.Where((c, j) => j != i).ToList());
+					if (path != null)
+						return path;
+				}
+			}
+		}
+		return null;
+	}
+
+	static List<TumorCell> Walk(List<TumorCell> path, List<TumorCell> rest)
+	{
+		if (rest.Count == 0)
+			return path;
+		foreach (TumorCell c in rest.Where(c => Point(c).DistanceFrom(Point(path[path.Count - 1])) == 1))
+		{
+			List<TumorCell> found = Walk(path.Append(c).ToList(), rest.Where(r => r != c).ToList());
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	[Fact]
+	public void AFirstRunStartsWithTheDefaultsAndTheSystemLanguage()
+	{
+		Boot(() => Application.systemLanguage = SystemLanguage.German);
+
+		Assert.Equal(1, Player.GetBoostButtonCapacity());
+		Assert.Equal(1, Player.GetHealthSegmentCount());
+		Assert.True(Player.IsSoundEnabled() && Player.IsMusicEnabled());
+		Assert.Equal("german", Player.GetLanguage());
+		Assert.Equal("German", Localization.language);
+		Assert.Equal(0, Player.GetBoobiePoints());
+		Assert.False(Player.GetBoostButtonUnlocked(1) || Player.IsGameAdFree());
+	}
+
+	[Fact]
+	public void EverySavedValueComesBackAfterARestart()
+	{
+		Player.AddBoobiePoints(3000000000L);
+		Buy(BoobRescueItem.EItemIdentifier.SlowTime);
+		Buy(BoobRescueItem.EItemIdentifier.DestroyColor);
+		Buy(BoobRescueItem.EItemIdentifier.Capacity_2);
+		Buy(BoobRescueItem.EItemIdentifier.Health_Up_1);
+		Player.SetBoostButtonUnlocked(2, true);
+		Player.SetBoostButtonSelectedBoost(2, Items.GetBoostDefinition(BoobRescueItem.EBoostIdentifier.DestroyColor));
+		Player.AddItem(PlayerUpgrade.UpgradeType.CHAMPAGNE);
+		Player.EnableSound(false);
+		Player.EnableMusic(false);
+		Player.SetLanguage("french");
+		Player.SetAdFree(true);
+
+		Restart();
+
+		Assert.Equal(3000000000L - 500 - 1500 - 1000 - 1000, Player.GetBoobiePoints());
+		Assert.True(Player.GetBoostButtonUnlocked(2));
+		Assert.False(Player.GetBoostButtonUnlocked(1));
+		Assert.Equal(BoobRescueItem.EBoostIdentifier.DestroyColor, Player.GetBoostButtonSelectedBoost(2).Identifier);
+		Assert.Equal("boost_nothing", Player.GetBoostButtonSelectedBoost(1).sSpriteName);
+		Assert.Equal(2, Player.GetBoostButtonCapacity());
+		Assert.Equal(2, Player.GetHealthSegmentCount());
+		Assert.True(Player.HasItem(PlayerUpgrade.UpgradeType.CHAMPAGNE));
+		Assert.False(Player.HasItem(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA));
+		Assert.True(Items.IsItemPurchased(BoobRescueItem.EItemIdentifier.DestroyColor));
+		Assert.True(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.Bomb));
+		Assert.True(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.Capacity_3));
+		Assert.False(Items.IsItemPurchased(BoobRescueItem.EItemIdentifier.Capacity_3));
+		Assert.True(Items.IsBoostUnlocked(BoobRescueItem.EBoostIdentifier.SlowTime));
+		Assert.False(Items.IsBoostUnlocked(BoobRescueItem.EBoostIdentifier.Bomb));
+		Assert.False(Player.IsSoundEnabled() || Player.IsMusicEnabled());
+		Assert.Equal("french", Player.GetLanguage());
+		Assert.True(Player.IsGameAdFree() && AdSystem.m_instance.m_AdFree);
+	}
+
+	[Fact]
+	public void BuyingItemsPaysAndRaisesCapacityHealthAndTheNextItem()
+	{
+		Player.AddBoobiePoints(30000);
+		for (int i = 0; i < 4; i++)
+		{
+			Buy(BoobRescueItem.EItemIdentifier.Capacity_2 + i);
+			Assert.Equal(2 + i, Player.GetBoostButtonCapacity());
+		}
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.True(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.Health_Up_1 + i));
+			Buy(BoobRescueItem.EItemIdentifier.Health_Up_1 + i);
+			Assert.Equal(2 + i, Player.GetHealthSegmentCount());
+		}
+		Assert.False(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.DestroyColor));
+		Buy(BoobRescueItem.EItemIdentifier.SlowTime);
+		Assert.True(Items.IsItemPurchased(BoobRescueItem.EItemIdentifier.SlowTime));
+		Assert.True(Items.IsBoostUnlocked(BoobRescueItem.EBoostIdentifier.SlowTime));
+		Assert.True(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.DestroyColor));
+		Assert.False(Items.IsBoostUnlocked(BoobRescueItem.EBoostIdentifier.DestroyColor));
+		Assert.Equal(30000 - 15000 - 8500 - 500, Player.GetBoobiePoints());
+		Assert.Equal(4, PlayerPrefs.GetInt("healthbar_segment_count"));
+	}
+
+	[Fact]
+	public void WinningUnlocksTheNextLevelAndAChapterNeedsItsStarsAndItsUpgrade()
+	{
+		Level(1, 1).m_ThreeStarPoints = 1;
+		WinRound(Level(1, 1));
+		Assert.True(Level(1, 2).m_Unlocked);
+		Assert.False(Level(1, 3).m_Unlocked);
+		Assert.Equal(3, Level(1, 1).GetStars());
+		int best = Level(1, 1).GetHighScore();
+		Assert.True(best > 0);
+		Assert.False(World.GetChapter(1).m_ReadyToUnlock);
+
+		Player.AddItem(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA);
+		Player.AddItem(PlayerUpgrade.UpgradeType.CREDITCARD);
+		Player.SavePlayerProfile();
+		Assert.True(World.GetChapter(1).m_ReadyToUnlock);
+		Assert.False(World.GetChapter(2).m_ReadyToUnlock);
+		Assert.False(World.GetChapter(1).m_Unlocked);
+		for (int t = 0; t < 20 && GameObject.Find("m_OkButton") == null; t++)
+			Frames(0.5f);
+		Click("m_OkButton");
+		Frames(1.5f);
+		Assert.NotNull(Current<LevelsScreen>());
+		Assert.True(World.GetChapter(1).m_Unlocked);
+		Assert.False(World.GetChapter(2).m_Unlocked);
+		Current<LevelsScreen>().PlayLevel(Level(2, 1));
+		Assert.NotNull(Current<XRayScreen>());
+
+		Restart();
+		Assert.True(World.GetChapter(1).m_Unlocked && Level(1, 2).m_Unlocked);
+		Assert.False(World.GetChapter(2).m_Unlocked || Level(1, 3).m_Unlocked);
+		Assert.Equal(3, Level(1, 1).GetStars());
+		Assert.Equal(best, Level(1, 1).GetHighScore());
+		Assert.Equal(best, Player.GetPlayerStats().m_HighestScore);
+		Assert.Equal(1, Player.GetPlayerStats().m_TotalGamesWon);
+		Assert.Equal(3, Player.GetTotalStarCount());
+	}
+
+	[Fact]
+	public void TheUnlockAllCheatUnlocksAndSavesEveryChapterAndLevel()
+	{
+		World.UnlockAllLevels();
+		Restart();
+
+		for (int c = 1; c <= 10; c++)
+		{
+			Assert.True(World.GetChapter(c - 1).m_Unlocked);
+			Assert.All(World.GetChapter(c - 1).GetComponentsInChildren<BoobRescueLevel>(), l => Assert.True(l.m_Unlocked));
+		}
+	}
+}
