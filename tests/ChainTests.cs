@@ -14,56 +14,6 @@ public class ChainTests : GameTest
 		GameScreen.BPBonus = 0;
 	}
 
-	static bool Plain(TumorCell c)
-	{
-		return c.IsTumor && !c.IsIced() && !c.IsBomb() && !c.IsDiamond() && !c.IsMultiplier2X();
-	}
-
-	/// <summary>
-	/// A path of n tumour cells of one colour that all pass ok, each touching the one before.
-	/// </summary>
-	static List<TumorCell> Chain(int n, Func<TumorCell, bool> ok, List<TumorCell> c = null)
-	{
-		if (c != null && c.Count == n)
-			return c;
-		foreach (TumorCell x in Board().Values.Where(x => x.IsTumor && ok(x) && (c == null || (!c.Contains(x) && x.ColorIndex == c[0].ColorIndex && Point(x).DistanceFrom(Point(c[c.Count - 1])) == 1))))
-		{
-			List<TumorCell> r = Chain(n, ok, new List<TumorCell>(c ?? new List<TumorCell>()) { x });
-			if (r != null)
-				return r;
-		}
-		return null;
-	}
-
-	static int Dist(TumorCell a, TumorCell b)
-	{
-		return Point(a).DistanceFrom(Point(b));
-	}
-
-	static ShapeDefinition Shape()
-	{
-		return Grid.GetComponentInChildren<ShapeSpawner>().GetCurrentShape();
-	}
-
-	/// <summary>
-	/// The shown shape placed on plain cells of one colour, in an order that can be dragged.
-	/// </summary>
-	static List<TumorCell> ShapeChain()
-	{
-		if (Shape() == null)
-			return null;
-		Vector2[] def = ShapeDefinitions.GetShapeDefinition(Shape().m_Shape);
-		Dictionary<FlatHexPoint, TumorCell> b = Board();
-		foreach (FlatHexPoint p in b.Keys)
-		{
-			List<TumorCell> cells = def.Select(v => new FlatHexPoint(p.X + (int)(v.x - def[0].x), p.Y + (int)(v.y - def[0].y))).Where(b.ContainsKey).Select(q => b[q]).ToList();
-			List<TumorCell> r = cells.Count == def.Length ? Chain(def.Length, x => cells.Contains(x) && Plain(x)) : null;
-			if (r != null)
-				return r;
-		}
-		return null;
-	}
-
 	static int ChainPoints(int n)
 	{
 		int p = 30;
@@ -108,7 +58,7 @@ public class ChainTests : GameTest
 	public void AChainOfThreeClearsItsCellsAndScoresThirty()
 	{
 		StartRound(Level(1, 1));
-		List<TumorCell> chain = FindChain(3);
+		List<TumorCell> chain = Chain(3, Plain);
 		Assert.NotNull(chain);
 
 		Drag(Positions(chain));
@@ -126,7 +76,7 @@ public class ChainTests : GameTest
 		TumorCell start = Board()[new FlatHexPoint(5, 0)];
 		Assert.True(start.IsTumor);
 		Assert.All(Board().Values.Where(c => c.IsTumor), c => Assert.True(Dist(c, start) <= 2));
-		List<TumorCell> chain = FindChain(5);
+		List<TumorCell> chain = Chain(5, Plain);
 		Drag(Positions(chain));
 		Assert.Equal("80", Label("m_ScoreLabel"));
 
@@ -140,7 +90,7 @@ public class ChainTests : GameTest
 	{
 		StartRound(Level(1, 2));
 		Frames(6);
-		List<TumorCell> c = FindChain(3);
+		List<TumorCell> c = Chain(3, Plain);
 		TumorCell odd = Board().Values.First(x => x.IsTumor && x.ColorIndex != c[0].ColorIndex && Dist(x, c[1]) == 1);
 		TumorCell far = Board().Values.First(x => Plain(x) && x.ColorIndex == c[0].ColorIndex && Dist(x, c[1]) > 1 && x != c[0]);
 
@@ -338,12 +288,6 @@ public class ChainTests : GameTest
 		Assert.True(Grid.boobieHealth < Grid.maxBoobHealth);
 	}
 
-	static void Tap(TumorCell c)
-	{
-		Press(c.transform.position);
-		Release();
-	}
-
 	[Fact]
 	public void DestroyColourAndBombActOnTheNextTap()
 	{
@@ -352,12 +296,12 @@ public class ChainTests : GameTest
 		StartRound(Level(1, 2));
 		Frames(4);
 		Click("BoostButton1");
-		Tap(Board().Values.First(c => !c.IsTumor && !c.IsBlocked));
+		Tap(Board().Values.First(c => !c.IsTumor && !c.IsBlocked).transform.position);
 		Click("BoostButton1");
 		Assert.Equal(175, Player.GetBoobiePoints());
 		TumorCell target = Board().Values.First(c => Plain(c));
 		List<TumorCell> same = Board().Values.Where(c => c.IsTumor && c.ColorIndex == target.ColorIndex).ToList();
-		Tap(target);
+		Tap(target.transform.position);
 		Assert.All(same, c => Assert.False(c.IsTumor));
 		Assert.Equal((10 * same.Count).ToString(), Label("m_ScoreLabel"));
 		Assert.Equal(100, Player.GetBoobiePoints());
@@ -365,7 +309,7 @@ public class ChainTests : GameTest
 		Frames(1);
 		Click("BoostButton2");
 		target = Board()[new FlatHexPoint(5, 0)];
-		Tap(target);
+		Tap(target.transform.position);
 		Assert.Equal(0, Player.GetBoobiePoints());
 		Frames(0.8f);
 		Assert.DoesNotContain(Board().Values, c => c.IsTumor && Dist(c, target) <= 1);
@@ -381,8 +325,7 @@ public class ChainTests : GameTest
 		StartRound(Level(1, 2));
 		BoostButton[] buttons = Current<GameScreen>().m_BoostButtons;
 		Click("BoostButton2");
-		Press(new Vector3(640, 700, 0));
-		Release();
+		Tap(new Vector3(640, 700, 0));
 		Assert.Equal("2", buttons[1].m_LabelBoostCapacity.text);
 
 		long[] left = { 150, 150, 100, 100 };

@@ -18,12 +18,6 @@ public class CharacterTests : GameTest
 		Click("CharacterButton");
 	}
 
-	static void Tap(GameObject go)
-	{
-		UICamera.Notify(go, "OnClick", null);
-		Frames(Program.FrameTime);
-	}
-
 	static T Window<T>() where T : Component
 	{
 		GameObject go = GameObject.Find(typeof(T).Name + "(Clone)");
@@ -103,7 +97,7 @@ public class CharacterTests : GameTest
 	{
 		Open(0, "boostbutton_1_unlocked", "SlowTime_boostavailable");
 		Click("BoostSlot1");
-		Tap(ListedBoost("boost_slowtime"));
+		Click(ListedBoost("boost_slowtime"));
 		Assert.Equal(Localization.Get("Boost_SlowTime"), Window<BoostSelectionWindow>().m_SelectedBoostDescription.text);
 		Click("OKButton");
 
@@ -142,7 +136,7 @@ public class CharacterTests : GameTest
 		Assert.Equal(BoobRescueItem.EBoostIdentifier.None, Player.GetBoostButtonSelectedBoost(1).Identifier);
 
 		Click("BoostSlot1");
-		Tap(ListedBoost("boost_slowtime"));
+		Click(ListedBoost("boost_slowtime"));
 		Click("CancelButton");
 		Assert.Null(Window<BoostSelectionWindow>());
 		Assert.Equal("boost_nothing", SlotSprite(1));
@@ -176,7 +170,7 @@ public class CharacterTests : GameTest
 		CharacterDisplay display = Current<CharacterScreen>().m_CharacterDisplay;
 		Assert.False(display.m_UpgradeSprites[0].gameObject.activeSelf);
 
-		Tap(Upgrade(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA).gameObject);
+		Click(Upgrade(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA).gameObject);
 		Assert.Equal("500", Window<UpgradePurchaseWindow>().m_CostLabel.text);
 		Click("BuyButton");
 
@@ -208,10 +202,10 @@ public class CharacterTests : GameTest
 		Assert.False(Upgrade(PlayerUpgrade.UpgradeType.BRIEFCASE).gameObject.activeSelf);
 		Assert.True(Current<CharacterScreen>().m_CharacterDisplay.m_UpgradeSprites[1].gameObject.activeSelf);
 
-		Tap(Upgrade(PlayerUpgrade.UpgradeType.LAPTOP_AND_GLASSES).gameObject);
+		Click(Upgrade(PlayerUpgrade.UpgradeType.LAPTOP_AND_GLASSES).gameObject);
 		Assert.Null(Window<UpgradePurchaseWindow>());
 
-		Tap(Upgrade(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA).gameObject);
+		Click(Upgrade(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA).gameObject);
 		Assert.False(Window<UpgradePurchaseWindow>().m_ConfirmButton.isEnabled);
 		Click("BuyButton");
 		Click("CancelButton");

@@ -20,7 +20,6 @@ public class EffectTests : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
-		Screen.SetResolution(1280, 720, false);
 	}
 
 	static void Tenths(int n)

@@ -30,11 +30,14 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
-	/// A new start of the program over the profile saved so far.
+	/// A new start of the program over the profile saved so far; what must be set before the start
+	/// (the engine's reset clears it) is set by the given action.
 	/// </summary>
-	protected void Restart()
+	protected void Restart(Action beforeStart = null)
 	{
 		Engine.Reset();
+		if (beforeStart != null)
+			beforeStart();
 		new BoobRescuePlayer();
 		Screens = Program.BuildScene();
 		Frames(0.1f);
@@ -66,6 +69,11 @@ public abstract class GameTest : IDisposable
 	{
 		GameObject go = GameObject.Find(name);
 		Assert.True(go != null, "no active object named " + name);
+		Click(go);
+	}
+
+	protected static void Click(GameObject go)
+	{
 		UICamera.Notify(go, "OnClick", null);
 		Frames(Program.FrameTime);
 	}
@@ -97,6 +105,12 @@ public abstract class GameTest : IDisposable
 		Release();
 	}
 
+	protected static void Tap(Vector3 at)
+	{
+		Press(at);
+		Release();
+	}
+
 	protected static void CloseTutorialIfShown()
 	{
 		if (GameObject.Find("CloseTutorialButton") != null)
@@ -125,41 +139,52 @@ public abstract class GameTest : IDisposable
 		return new FlatHexPoint(xy[0], xy[1]);
 	}
 
-	/// <summary>
-	/// A path of plain tumour cells of one colour, each touching the one before, or null.
-	/// </summary>
-	protected static List<TumorCell> FindChain(int length)
+	protected static int Dist(TumorCell a, TumorCell b)
 	{
-		Dictionary<FlatHexPoint, TumorCell> board = Board();
-		foreach (TumorCell start in board.Values)
+		return Point(a).DistanceFrom(Point(b));
+	}
+
+	protected static bool Plain(TumorCell c)
+	{
+		return c.IsTumor && !c.IsIced() && !c.IsBomb() && !c.IsDiamond() && !c.IsMultiplier2X();
+	}
+
+	/// <summary>
+	/// A path of n tumour cells of one colour that all pass ok, each touching the one before.
+	/// </summary>
+	protected static List<TumorCell> Chain(int n, Func<TumorCell, bool> ok, List<TumorCell> c = null)
+	{
+		if (c != null && c.Count == n)
+			return c;
+		foreach (TumorCell x in Board().Values.Where(x => x.IsTumor && ok(x) && (c == null || (!c.Contains(x) && x.ColorIndex == c[0].ColorIndex && Dist(x, c[c.Count - 1]) == 1))))
 		{
-			List<TumorCell> chain = Extend(board, new List<TumorCell> { start }, length);
-			if (chain != null)
-				return chain;
+			List<TumorCell> r = Chain(n, ok, new List<TumorCell>(c ?? new List<TumorCell>()) { x });
+			if (r != null)
+				return r;
 		}
 		return null;
 	}
 
-	static bool Plain(TumorCell cell)
+	protected static ShapeDefinition Shape()
 	{
-		return cell.IsTumor && !cell.IsIced() && !cell.IsBomb() && !cell.IsDiamond() && !cell.IsMultiplier2X();
+		return TumorGridBehaviour.instance.GetComponentInChildren<ShapeSpawner>().GetCurrentShape();
 	}
 
-	static List<TumorCell> Extend(Dictionary<FlatHexPoint, TumorCell> board, List<TumorCell> chain, int length)
+	/// <summary>
+	/// The shown shape placed on plain cells of one colour, in an order that can be dragged.
+	/// </summary>
+	protected static List<TumorCell> ShapeChain()
 	{
-		TumorCell last = chain[chain.Count - 1];
-		if (!Plain(last) || last.ColorIndex != chain[0].ColorIndex)
+		if (Shape() == null)
 			return null;
-		if (chain.Count == length)
-			return chain;
-		foreach (TumorCell next in board.Values)
+		Vector2[] def = ShapeDefinitions.GetShapeDefinition(Shape().m_Shape);
+		Dictionary<FlatHexPoint, TumorCell> b = Board();
+		foreach (FlatHexPoint p in b.Keys)
 		{
-			if (!chain.Contains(next) && Point(next).DistanceFrom(Point(last)) == 1)
-			{
-				List<TumorCell> found = Extend(board, new List<TumorCell>(chain) { next }, length);
-				if (found != null)
-					return found;
-			}
+			List<TumorCell> cells = def.Select(v => new FlatHexPoint(p.X + (int)(v.x - def[0].x), p.Y + (int)(v.y - def[0].y))).Where(b.ContainsKey).Select(q => b[q]).ToList();
+			List<TumorCell> r = cells.Count == def.Length ? Chain(def.Length, x => cells.Contains(x) && Plain(x)) : null;
+			if (r != null)
+				return r;
 		}
 		return null;
 	}

@@ -5,24 +5,7 @@ using Gamelogic.Grids;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// GameTest with a first start over an empty profile, after the test has set up the system
-/// language or the billing stand-in (both cleared by the engine reset).
-/// </summary>
-public abstract class BootTest : GameTest
-{
-	protected void Boot(Action setup)
-	{
-		Engine.Reset();
-		PlayerPrefs.DeleteAll();
-		setup();
-		new BoobRescuePlayer();
-		Screens = Program.BuildScene();
-		Frames(0.1f);
-	}
-}
-
-public class ProfileTests : BootTest
+public class ProfileTests : GameTest
 {
 	static BoobRescueItem Items { get { return BoobRescueItem.Item(); } }
 
@@ -41,54 +24,21 @@ public class ProfileTests : BootTest
 		for (int t = 0; t < 60 && shape == null; t++)
 		{
 			Frames(0.5f);
-			shape = FindShape();
+			shape = ShapeChain();
 		}
 		Assert.NotNull(shape);
 		Drag(Positions(shape));
 		Frames(5f);
 	}
 
-	static List<TumorCell> FindShape()
-	{
-		GameObject spawner = GameObject.Find("ShapeSpawnerEasy(Clone)");
-		ShapeDefinition shape = spawner == null ? null : spawner.GetComponent<ShapeSpawner>().GetCurrentShape();
-		if (shape == null)
-			return null;
-		Vector2[] def = ShapeDefinitions.GetShapeDefinition(shape.m_Shape);
-		Dictionary<FlatHexPoint, TumorCell> board = Board();
-		foreach (TumorCell a in board.Values)
-		{
-			List<TumorCell> cells = def.Select(v => board.GetValueOrDefault(Point(a) + new FlatHexPoint((int)(v.x - def[0].x), (int)(v.y - def[0].y)))).ToList();
-			if (cells.All(c => c != null && c.IsTumor && !c.IsIced() && !c.IsBomb() && !c.IsDiamond() && !c.IsMultiplier2X() && c.ColorIndex == a.ColorIndex))
-			{
-				for (int i = 0; i < cells.Count; i++)
-				{
-					List<TumorCell> path = Walk(new List<TumorCell> { cells[i] }, cells.Where((c, j) => j != i).ToList());
-					if (path != null)
-						return path;
-				}
-			}
-		}
-		return null;
-	}
-
-	static List<TumorCell> Walk(List<TumorCell> path, List<TumorCell> rest)
-	{
-		if (rest.Count == 0)
-			return path;
-		foreach (TumorCell c in rest.Where(c => Point(c).DistanceFrom(Point(path[path.Count - 1])) == 1))
-		{
-			List<TumorCell> found = Walk(path.Append(c).ToList(), rest.Where(r => r != c).ToList());
-			if (found != null)
-				return found;
-		}
-		return null;
-	}
-
 	[Fact]
 	public void AFirstRunStartsWithTheDefaultsAndTheSystemLanguage()
 	{
-		Boot(() => Application.systemLanguage = SystemLanguage.German);
+		Restart(() =>
+		{
+			PlayerPrefs.DeleteAll();
+			Application.systemLanguage = SystemLanguage.German;
+		});
 
 		Assert.Equal(1, Player.GetBoostButtonCapacity());
 		Assert.Equal(1, Player.GetHealthSegmentCount());

@@ -2,17 +2,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests : BootTest
+public class ShopTests : GameTest
 {
 	static ProductButton[] Products()
 	{
 		return GameObject.Find("m_ProductGrid").GetComponentsInChildren<ProductButton>();
-	}
-
-	static void Tap(Component button)
-	{
-		UICamera.Notify(button.gameObject, "OnClick", null);
-		Frames(0.1f);
 	}
 
 	static GoogleSkuInfo Sku(string id, string title, string price)
@@ -27,7 +21,7 @@ public class ShopTests : BootTest
 
 	static void Buy(ProductButton button)
 	{
-		Tap(button);
+		Click(button.gameObject);
 		Click("BuyButton");
 		Frames(0.1f);
 	}
@@ -41,7 +35,7 @@ public class ShopTests : BootTest
 		Assert.Equal(new[] { "bp_small", "bp_medium", "bp_large", "addfree" }, Products().Select(p => p.m_productID));
 		Assert.All(Products(), p => Assert.Equal("NO PRODUCT", p.m_ProductName.text));
 
-		Tap(Products()[3]);
+		Click(Products()[3].gameObject);
 		Assert.Equal("NO PRODUCT", Label("Description"));
 		Click("CancelButton");
 		Assert.Null(GameObject.Find("ProductConfirmationWindow"));
@@ -58,7 +52,7 @@ public class ShopTests : BootTest
 	[Fact]
 	public void AStoreCatalogueShowsItsProductsAndPaidPurchasesArrive()
 	{
-		Boot(() =>
+		Restart(() =>
 		{
 			GoogleIAB.AddCatalogueEntry(Sku("bp_medium", "Medium pack", "$1.99"));
 			GoogleIAB.AddCatalogueEntry(Sku("bp_large", "Large pack", "$4.99"));
@@ -69,7 +63,7 @@ public class ShopTests : BootTest
 		Assert.Equal(new[] { "Medium pack", "Large pack", "No ads" }, products.Select(p => p.m_ProductName.text));
 		Assert.Equal(" $1.99", products[0].m_LabelRealMoneyPrice.text);
 
-		Tap(products[0]);
+		Click(products[0].gameObject);
 		Assert.Equal("5,000 points", Label("Description"));
 		Assert.Equal(" $1.99", Label("Price"));
 		Click("BuyButton");
@@ -92,7 +86,7 @@ public class ShopTests : BootTest
 	[Fact]
 	public void UnconsumedPurchasesAreAppliedOnceAtStart()
 	{
-		Boot(() =>
+		Restart(() =>
 		{
 			GoogleIAB.AddOwnedPurchase("bp_small");
 			GoogleIAB.AddOwnedPurchase("addfree");

@@ -34,8 +34,6 @@ public class XRayTests : GameTest
 
 	static float Bar() { return 1 - XRayScreen.m_instance.m_TapProgressBar.m_MainBar.color.g; }
 
-	static void Tap(Vector3 at) { Press(at); Release(); }
-
 	static TumorMood Prompted() { return Tumors().Single(m => m.waitingForClick); }
 
 	static bool Ended() { return GameObject.Find("m_GameStatusLabel") != null; }

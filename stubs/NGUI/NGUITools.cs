@@ -92,7 +92,6 @@ public static class NGUIMath
 public static class RealTime
 {
 	public static float deltaTime { get { return Time.unscaledDeltaTime; } }
-	public static float time { get { return Time.realtimeSinceStartup; } }
 }
 
 /// <summary>
@@ -111,13 +110,11 @@ public class BetterList<T> : IEnumerable<T>
 	}
 
 	public void Add(T item) { m_Items.Add(item); }
-	public void Insert(int index, T item) { m_Items.Insert(index, item); }
 	public bool Remove(T item) { return m_Items.Remove(item); }
 	public void RemoveAt(int index) { m_Items.RemoveAt(index); }
 	public bool Contains(T item) { return m_Items.Contains(item); }
 	public void Clear() { m_Items.Clear(); }
 	public void Release() { m_Items.Clear(); }
-	public T[] ToArray() { return m_Items.ToArray(); }
 
 	public IEnumerator<T> GetEnumerator() { return ((IEnumerable<T>)m_Items.ToArray()).GetEnumerator(); }
 	IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }

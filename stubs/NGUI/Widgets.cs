@@ -9,7 +9,6 @@ public class UIRect : MonoBehaviour
 	{
 		OnEnable,
 		OnUpdate,
-		OnStart,
 	}
 
 	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;

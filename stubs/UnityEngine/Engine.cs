@@ -338,7 +338,7 @@ namespace UnityEngine
 				if (b.m_Awoken)
 					Call(b, "OnDestroy", null);
 				StopCoroutines(b, null);
-				CancelInvokes(b, null);
+				CancelInvokes(b);
 			}
 			c.m_Destroyed = true;
 		}
@@ -472,14 +472,9 @@ namespace UnityEngine
 			s_Invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.s_Time + delay });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
+		internal static void CancelInvokes(MonoBehaviour owner)
 		{
-			s_Invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Invokes.Exists(i => i.owner == (object)owner && i.method == method);
+			s_Invokes.RemoveAll(i => i.owner == (object)owner);
 		}
 
 		/// <summary>

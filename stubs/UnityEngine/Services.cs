@@ -12,14 +12,12 @@ namespace UnityEngine
 		internal static double s_Time;
 		static float s_DeltaTime;
 		static float s_UnscaledDeltaTime;
-		static double s_RealTime;
 		static int s_FrameCount;
 
 		public static float timeScale = 1f;
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float time { get { return (float)s_Time; } }
-		public static float realtimeSinceStartup { get { return (float)s_RealTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 
 		internal static void Advance(float seconds)
@@ -27,13 +25,12 @@ namespace UnityEngine
 			s_UnscaledDeltaTime = seconds;
 			s_DeltaTime = seconds * timeScale;
 			s_Time += s_DeltaTime;
-			s_RealTime += seconds;
 			s_FrameCount++;
 		}
 
 		internal static void ResetTime()
 		{
-			s_Time = s_RealTime = 0;
+			s_Time = 0;
 			s_DeltaTime = s_UnscaledDeltaTime = 0;
 			s_FrameCount = 0;
 			timeScale = 1f;
@@ -63,7 +60,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.Error.WriteLine(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 	}
@@ -71,9 +67,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
 	}
 
 	public static class Input
@@ -173,7 +167,6 @@ namespace UnityEngine
 		Portuguese,
 		Spanish,
 		French,
-		Unknown,
 	}
 
 	public static class Application
