@@ -9,6 +9,9 @@ public class CharacterScreen : BoobResuceScreen
 	public GameObject[] m_PlayerInventory;
 	public UpgradeSelectionWindow m_UpgradeSelectionWindow;
 	public CharacterDisplay m_CharacterDisplay;
+	// The shop items are listed under it, one below the other.
+	public GameObject m_ShopItemList;
+	public ShopItemButton m_ShopItemButtonPrefab;
 
 	public override void Open()
 	{
@@ -23,6 +26,23 @@ public class CharacterScreen : BoobResuceScreen
 		}
 		m_UpgradeSelectionWindow.UpdateUpgradeButtons();
 		m_CharacterDisplay.UpdateDisplay();
+
+		BetterList<BoobRescueItem.ItemDefinition> items = BoobRescueItem.Item().m_ItemList;
+		for (int i = 0; i < items.size; i++)
+		{
+			GameObject item = NGUITools.AddChild(m_ShopItemList, m_ShopItemButtonPrefab.gameObject);
+			item.transform.localPosition = new Vector3(0, -50 * i, 0);
+			item.GetComponent<ShopItemButton>().Init(items[i]);
+		}
+		UpdateShopItems();
+	}
+
+	public void UpdateShopItems()
+	{
+		foreach (ShopItemButton item in m_ShopItemList.GetComponentsInChildren<ShopItemButton>(true))
+		{
+			item.UpdateItemButton();
+		}
 	}
 
 	public void OnBackButton()

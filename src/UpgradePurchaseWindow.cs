@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Confirms buying an upgrade with points.
+/// Confirms buying an upgrade, or an item of the shop list, with points.
 /// </summary>
 public class UpgradePurchaseWindow : MonoBehaviour
 {
@@ -14,6 +14,8 @@ public class UpgradePurchaseWindow : MonoBehaviour
 	public UIButton m_ConfirmButton;
 
 	PlayerUpgrade m_Item;
+	BoobRescueItem.ItemDefinition m_ShopItem;
+	CharacterScreen m_CharacterScreen;
 
 	public void Init(PlayerUpgrade item)
 	{
@@ -26,8 +28,25 @@ public class UpgradePurchaseWindow : MonoBehaviour
 		m_ConfirmButton.isEnabled = BoobRescuePlayer.GetPlayer().GetBoobiePoints() >= item.GetCost();
 	}
 
+	public void Init(BoobRescueItem.ItemDefinition item, CharacterScreen screen)
+	{
+		m_ShopItem = item;
+		m_CharacterScreen = screen;
+		m_CostLabel.text = item.iCost.ToString();
+		m_DescriptionLabel.text = Localization.Get("Item_" + item.Identifier);
+		m_ConfirmButton.isEnabled = BoobRescuePlayer.GetPlayer().GetBoobiePoints() >= item.iCost;
+	}
+
 	public void OnConfirmPurchase()
 	{
+		if (m_ShopItem != null)
+		{
+			BoobRescuePlayer.GetPlayer().BuyItemFromShop(m_ShopItem);
+			m_CharacterScreen.UpdateShopItems();
+			NGUITools.Destroy(gameObject);
+			return;
+		}
+
 		BoobRescuePlayer.GetPlayer().RemoveBoobiePoints(m_Item.GetCost());
 		BoobRescuePlayer.GetPlayer().AddItem(m_Item.GetUpgradeType());
 		BoobRescuePlayer.GetPlayer().SavePlayerProfile();

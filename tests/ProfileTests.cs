@@ -9,9 +9,18 @@ public class ProfileTests : GameTest
 {
 	static BoobRescueItem Items { get { return BoobRescueItem.Item(); } }
 
+	/// <summary>
+	/// Buys an item of the character screen's shop list as a player does.
+	/// </summary>
 	static void Buy(BoobRescueItem.EItemIdentifier id)
 	{
-		Player.BuyItemFromShop(Items.GetItemDefinition(id));
+		Click(id.ToString());
+		Click("BuyButton");
+	}
+
+	static bool Shown(string item, string part)
+	{
+		return GameObject.Find(item).transform.Cast<Transform>().First(t => t.name == part).gameObject.activeSelf;
 	}
 
 	/// <summary>
@@ -53,6 +62,7 @@ public class ProfileTests : GameTest
 	public void EverySavedValueComesBackAfterARestart()
 	{
 		Player.AddBoobiePoints(3000000000L);
+		Click("CharacterButton");
 		Buy(BoobRescueItem.EItemIdentifier.SlowTime);
 		Buy(BoobRescueItem.EItemIdentifier.DestroyColor);
 		Buy(BoobRescueItem.EItemIdentifier.Capacity_2);
@@ -88,28 +98,34 @@ public class ProfileTests : GameTest
 	}
 
 	[Fact]
-	public void BuyingItemsPaysAndRaisesCapacityHealthAndTheNextItem()
+	public void ShopItemsAreBoughtOnTheCharacterScreenAndUsedByTheNextRound()
 	{
-		Player.AddBoobiePoints(30000);
-		for (int i = 0; i < 4; i++)
-		{
-			Buy(BoobRescueItem.EItemIdentifier.Capacity_2 + i);
-			Assert.Equal(2 + i, Player.GetBoostButtonCapacity());
-		}
-		for (int i = 0; i < 3; i++)
-		{
-			Assert.True(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.Health_Up_1 + i));
-			Buy(BoobRescueItem.EItemIdentifier.Health_Up_1 + i);
-			Assert.Equal(2 + i, Player.GetHealthSegmentCount());
-		}
-		Assert.False(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.DestroyColor));
+		Player.AddBoobiePoints(3100);
+		Click("CharacterButton");
+		Assert.True(Shown("DestroyColor", "m_Lock"));
 		Buy(BoobRescueItem.EItemIdentifier.SlowTime);
-		Assert.True(Items.IsItemPurchased(BoobRescueItem.EItemIdentifier.SlowTime));
-		Assert.True(Items.IsBoostUnlocked(BoobRescueItem.EBoostIdentifier.SlowTime));
-		Assert.True(Items.IsItemUnlocked(BoobRescueItem.EItemIdentifier.DestroyColor));
-		Assert.False(Items.IsBoostUnlocked(BoobRescueItem.EBoostIdentifier.DestroyColor));
-		Assert.Equal(30000 - 15000 - 8500 - 500, Player.GetBoobiePoints());
-		Assert.Equal(4, PlayerPrefs.GetInt("healthbar_segment_count"));
+		Assert.True(Shown("SlowTime", "m_Owned"));
+		Assert.False(Shown("DestroyColor", "m_Lock"));
+		Assert.Equal("2600", Label("m_AmountLabel"));
+		Buy(BoobRescueItem.EItemIdentifier.Capacity_2);
+		Buy(BoobRescueItem.EItemIdentifier.Health_Up_1);
+		Assert.Equal(600, Player.GetBoobiePoints());
+
+		Buy(BoobRescueItem.EItemIdentifier.DestroyColor);
+		Click("CancelButton");
+		Click("Bomb");
+		Click("SlowTime");
+		Assert.Null(GameObject.Find("UpgradePurchaseWindow(Clone)"));
+		Assert.False(Items.IsItemPurchased(BoobRescueItem.EItemIdentifier.DestroyColor));
+		Assert.Equal(600, Player.GetBoobiePoints());
+		Click("BoostSlot1");
+		Click("BuyButton");
+		Click("BoostSlot1");
+		Assert.Contains(GameObject.Find("BoostSelectionWindow(Clone)").GetComponentsInChildren<BoostSelectionButton>(), b => b.m_BoostDefinition.Identifier == BoobRescueItem.EBoostIdentifier.SlowTime);
+
+		StartRound(Level(1, 1));
+		Assert.Equal("2", GameObject.Find("BoostButton1").GetComponent<BoostButton>().m_LabelBoostCapacity.text);
+		Assert.Equal(0.5f, TumorGridBehaviour.instance.maxBoobHealth);
 	}
 
 	[Fact]
