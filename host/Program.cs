@@ -97,7 +97,7 @@ public static class Program
 				Input.SetMouseButton(false);
 				break;
 			case "click":
-				UICamera.Notify(GameObject.Find(words[1]), "OnClick", null);
+				UICamera.Notify(Engine.FindActive(words[1], words.Length > 2 ? int.Parse(words[2]) - 1 : 0), "OnClick", null);
 				break;
 			case "key":
 				Input.PressKey(words[1] == "escape" ? KeyCode.Escape : KeyCode.None);

@@ -45,6 +45,21 @@ public class CharacterScreen : BoobResuceScreen
 		}
 	}
 
+	/// <summary>
+	/// The slot and purchase windows open under the interface root, so they close with the screen.
+	/// </summary>
+	public override void Close()
+	{
+		foreach (MonoBehaviour window in transform.parent.GetComponentsInChildren<MonoBehaviour>())
+		{
+			if (window is BoostPurchaseWindow || window is BoostSelectionWindow || window is UpgradePurchaseWindow)
+			{
+				NGUITools.Destroy(window.gameObject);
+			}
+		}
+		base.Close();
+	}
+
 	public void OnBackButton()
 	{
 		m_ScreenSystem.SwitchToScreen(ScreenSystem.ScreenId.Main, null);

@@ -214,4 +214,20 @@ public class CharacterTests : GameTest
 		Assert.False(Player.HasItem(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA));
 		Assert.Equal(PlayerUpgradeButton.UpgradeState.AVAILABLE, Upgrade(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA).GetState());
 	}
+
+	[Fact]
+	public void TheBackKeyClosesTheScreensWindowsSoNothingIsBoughtFromThem()
+	{
+		Open(3000, "boostbutton_1_unlocked");
+		Click("BoostSlot1");
+		Click("BoostSlot3");
+		Click(Upgrade(PlayerUpgrade.UpgradeType.ENCYCLOPEDIA).gameObject);
+		Input.PressKey(KeyCode.Escape);
+		Frames(Program.FrameTime);
+
+		Assert.NotNull(Current<MainScreen>());
+		Assert.Null(Window<BoostSelectionWindow>());
+		Assert.Null(Window<BoostPurchaseWindow>());
+		Assert.Null(Window<UpgradePurchaseWindow>());
+	}
 }

@@ -128,13 +128,15 @@ public static partial class GamePrefabs
 	}
 
 	/// <summary>
-	/// A turret's shot: its flight's end hands the ball back to the grid.
+	/// A turret's shot: its flight's end hands the ball back to the grid, and it hides once its
+	/// particles are done, a little after the flight, so the flight always ends first.
 	/// </summary>
 	static GameObject Ball(GameObject parent, string name, TumorGridBehaviour grid, string onFinished)
 	{
 		GameObject ball = Prefab.Child(parent, name);
 		ball.AddComponent<RenderQueueModifier>();
-		ball.AddComponent<ParticleSystem>();
+		ball.AddComponent<ParticleSystem>().duration = 1.2f;
+		ball.AddComponent<CFX_AutoDestructShuriken>().OnlyDeactivate = true;
 		ball.AddComponent<UISprite>().spriteName = name.StartsWith("Fire") ? "fireball" : "iceball";
 		Tween<TweenPosition>(ball, 1f, grid, onFinished).onFinished[0].parameter = ball;
 		ball.SetActive(false);

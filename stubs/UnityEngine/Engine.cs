@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 
@@ -127,9 +128,12 @@ namespace UnityEngine
 			s_Objects.Add(go);
 		}
 
-		internal static GameObject FindActive(string name)
+		/// <summary>
+		/// Driver: the nth (from 0) active object of that name, or null.
+		/// </summary>
+		public static GameObject FindActive(string name, int nth = 0)
 		{
-			return s_Objects.Find(go => go.name == name && go.activeInHierarchy && !go.IsAsset);
+			return s_Objects.FindAll(go => go.name == name && go.activeInHierarchy && !go.IsAsset).ElementAtOrDefault(nth);
 		}
 
 		#region Messages
