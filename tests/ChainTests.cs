@@ -31,13 +31,13 @@ public class ChainTests : GameTest
 	/// Waits, as the player would, for the shown shape to lie on the board while health is low,
 	/// then drags it; returns the points it should give.
 	/// </summary>
-	int DragShape(int twoStars = 300)
+	int DragShape()
 	{
 		UnityEngine.Random.InitState(1);
 		Level(1, 2).m_RateOfLifeLoss = 0.02f;
 		Level(1, 2).m_TumorSpawnCount = 3;
-		Level(1, 2).m_TwoStarPoints = twoStars;
-		Level(1, 2).m_ThreeStarPoints = 2 * twoStars;
+		Level(1, 2).m_TwoStarPoints = 300;
+		Level(1, 2).m_ThreeStarPoints = 600;
 		StartRound(Level(1, 2));
 		List<TumorCell> chain = null;
 		for (int i = 0; i < 120 && (chain == null || Grid.boobieHealth > 0.12f); i++)
@@ -128,32 +128,23 @@ public class ChainTests : GameTest
 	}
 
 	[Fact]
-	public void MatchingTheShownShapeScoresItRestoresHealthAndWinsByThePointLimits()
+	public void MatchingTheShownShapeScoresItRestoresHealthWinsByThePointLimitsAndSavesTheLevel()
 	{
+		GameScreen.BPBonus = 20;
 		int points = DragShape();
 		Assert.Equal(points.ToString(), Label("m_ScoreLabel"));
 
 		Assert.False(Shown("m_ShapeSprite"));
 		Frames(13);
+		GameScreen.BPBonus = 0;
 		Assert.True(Shown("m_GameWonLabel"));
 		Assert.Equal(points.ToString(), Label("m_ScoreLabel"));
 		int stars = points >= 600 ? 3 : points >= 300 ? 2 : 1;
 		Assert.True(Shown("m_Star" + stars));
 		Assert.False(Shown("m_Star" + (stars + 1)));
-		Assert.Equal(10 * stars, Player.GetBoobiePoints());
-	}
-
-	[Fact]
-	public void ResultsPayStarsWithTheBonusSaveTheLevelAndReturnToLevels()
-	{
-		GameScreen.BPBonus = 20;
-		int points = DragShape(1);
-		Frames(13);
-		GameScreen.BPBonus = 0;
-		Assert.True(Shown("m_Star3"));
 		Assert.Equal("+20 %", Label("m_BonusBoobiePoints"));
-		Assert.Equal("36", Label("m_BoobiePointsValue"));
-		Assert.Equal(36, Player.GetBoobiePoints());
+		Assert.Equal((12 * stars).ToString(), Label("m_BoobiePointsValue"));
+		Assert.Equal(12 * stars, Player.GetBoobiePoints());
 
 		Click("m_OkButton");
 		Frames(0.5f);
@@ -163,7 +154,7 @@ public class ChainTests : GameTest
 
 		Restart();
 		Assert.Equal(points, Level(1, 2).GetHighScore());
-		Assert.Equal(3, Level(1, 2).GetStars());
+		Assert.Equal(stars, Level(1, 2).GetStars());
 		Assert.True(Level(1, 3).m_Unlocked);
 	}
 

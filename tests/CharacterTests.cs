@@ -93,28 +93,7 @@ public class CharacterTests : GameTest
 	}
 
 	[Fact]
-	public void AChosenBoostIsSavedShownAndUsedByTheNextRound()
-	{
-		Open(0, "boostbutton_1_unlocked", "SlowTime_boostavailable");
-		Click("BoostSlot1");
-		Click(ListedBoost("boost_slowtime"));
-		Assert.Equal(Localization.Get("Boost_SlowTime"), Window<BoostSelectionWindow>().m_SelectedBoostDescription.text);
-		Click("OKButton");
-
-		Assert.Null(Window<BoostSelectionWindow>());
-		Assert.Equal("boost_slowtime", SlotSprite(1));
-		Restart();
-		Click("CharacterButton");
-		Assert.Equal("boost_slowtime", SlotSprite(1));
-
-		StartRound(Level(1, 1));
-		BoostButton button = GameObject.Find("BoostButton1").GetComponent<BoostButton>();
-		Assert.Equal("boost_slowtime", button.m_BoostIcon.spriteName);
-		Assert.Equal("50", button.m_LabelUseCost.text);
-	}
-
-	[Fact]
-	public void SelectionListsTheUnlockedBoostsMarksTheSavedOneAndSavesOnlyAPick()
+	public void SelectionListsTheUnlockedBoostsMarksTheSavedOneAndOnlyAPickIsSavedForTheNextRound()
 	{
 		PlayerPrefs.SetInt("boostbutton_2_selectedboost", (int)BoobRescueItem.EBoostIdentifier.Bomb);
 		Open(0, "boostbutton_1_unlocked", "boostbutton_2_unlocked", "Bomb_boostavailable", "SlowTime_boostavailable");
@@ -141,6 +120,21 @@ public class CharacterTests : GameTest
 		Assert.Null(Window<BoostSelectionWindow>());
 		Assert.Equal("boost_nothing", SlotSprite(1));
 		Assert.Equal(BoobRescueItem.EBoostIdentifier.None, Player.GetBoostButtonSelectedBoost(1).Identifier);
+
+		Click("BoostSlot1");
+		Click(ListedBoost("boost_slowtime"));
+		Assert.Equal(Localization.Get("Boost_SlowTime"), Window<BoostSelectionWindow>().m_SelectedBoostDescription.text);
+		Click("OKButton");
+		Assert.Null(Window<BoostSelectionWindow>());
+		Assert.Equal("boost_slowtime", SlotSprite(1));
+		Restart();
+		Click("CharacterButton");
+		Assert.Equal("boost_slowtime", SlotSprite(1));
+
+		StartRound(Level(1, 1));
+		BoostButton button = GameObject.Find("BoostButton1").GetComponent<BoostButton>();
+		Assert.Equal("boost_slowtime", button.m_BoostIcon.spriteName);
+		Assert.Equal("50", button.m_LabelUseCost.text);
 	}
 
 	[Fact]

@@ -95,6 +95,9 @@ public class ShopTests : GameTest
 
 		Assert.Equal(1000, Player.GetBoobiePoints());
 		Assert.True(Player.IsGameAdFree() && AdSystem.m_instance.m_AdFree);
+		PaymentSystem.CheckUnconsumedItems();
+		Frames(0.5f);
+		Assert.Equal(1000, Player.GetBoobiePoints());
 	}
 
 	[Fact]

@@ -31,15 +31,13 @@ public class HUDText : MonoBehaviour
 }
 
 /// <summary>
-/// Draws its object just above the target widget; here it only keeps that order.
+/// Draws its object just above the target widget; nothing is drawn here, so Init has no order to set.
 /// </summary>
 public class RenderQueueModifier : MonoBehaviour
 {
 	public UIWidget m_target;
-	public int m_RenderQueue;
 
 	public void Init()
 	{
-		m_RenderQueue = m_target != null ? m_target.depth + 1 : 0;
 	}
 }

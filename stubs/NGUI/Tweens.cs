@@ -10,19 +10,11 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	public MonoBehaviour target;
 	public string methodName;
 	public UnityEngine.Object parameter;
 
 	public EventDelegate() { }
-
-	public EventDelegate(Callback call)
-	{
-		target = call.Target as MonoBehaviour;
-		methodName = call.Method.Name;
-	}
 
 	public EventDelegate(MonoBehaviour target, string methodName)
 	{
@@ -42,13 +34,6 @@ public class EventDelegate
 			return;
 		foreach (EventDelegate del in list.ToArray())
 			del.Execute();
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
 	}
 }
 

@@ -119,16 +119,7 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public readonly float length;
-
-		/// <summary>
-		/// Driver: a clip of the given length in seconds.
-		/// </summary>
-		public AudioClip(string name, float length)
-		{
-			this.name = name;
-			this.length = length;
-		}
+		public float length;
 	}
 
 	/// <summary>
