@@ -24,11 +24,6 @@ public class CharacterTests : GameTest
 		return go == null ? null : go.GetComponent<T>();
 	}
 
-	static GameObject Part(string parent, string part)
-	{
-		return GameObject.Find(parent).transform.Cast<Transform>().First(t => t.name == part).gameObject;
-	}
-
 	static string SlotSprite(int i)
 	{
 		return Part("BoostSlot" + i, "Boost").GetComponent<UISprite>().spriteName;

@@ -194,6 +194,14 @@ public abstract class GameTest : IDisposable
 		return cells.Select(c => c.transform.position).ToArray();
 	}
 
+	/// <summary>
+	/// The named child of the named active object.
+	/// </summary>
+	protected static GameObject Part(string parent, string part)
+	{
+		return GameObject.Find(parent).transform.Cast<Transform>().First(t => t.name == part).gameObject;
+	}
+
 	protected static string Label(string name)
 	{
 		return GameObject.Find(name).GetComponent<UILabel>().text;

@@ -18,11 +18,6 @@ public class ProfileTests : GameTest
 		Click("BuyButton");
 	}
 
-	static bool Shown(string item, string part)
-	{
-		return GameObject.Find(item).transform.Cast<Transform>().First(t => t.name == part).gameObject.activeSelf;
-	}
-
 	/// <summary>
 	/// Plays the level until the current shape lies on plain cells of one colour, then drags it.
 	/// </summary>
@@ -102,10 +97,10 @@ public class ProfileTests : GameTest
 	{
 		Player.AddBoobiePoints(3100);
 		Click("CharacterButton");
-		Assert.True(Shown("DestroyColor", "m_Lock"));
+		Assert.True(Part("DestroyColor", "m_Lock").activeSelf);
 		Buy(BoobRescueItem.EItemIdentifier.SlowTime);
-		Assert.True(Shown("SlowTime", "m_Owned"));
-		Assert.False(Shown("DestroyColor", "m_Lock"));
+		Assert.True(Part("SlowTime", "m_Owned").activeSelf);
+		Assert.False(Part("DestroyColor", "m_Lock").activeSelf);
 		Assert.Equal("2600", Label("m_AmountLabel"));
 		Buy(BoobRescueItem.EItemIdentifier.Capacity_2);
 		Buy(BoobRescueItem.EItemIdentifier.Health_Up_1);
