@@ -48,15 +48,15 @@ public static partial class GamePrefabs
 		GameObject root = screen.gameObject;
 		screen.m_ShopItemList = Prefab.Child(root, "ShopItems");
 		Place(screen.m_ShopItemList, 560, 150);
-		screen.m_ShopItemButtonPrefab = Prefab.Create<ShopItemButton>("ShopItemButton");
-		go = screen.m_ShopItemButtonPrefab.gameObject;
-		go.AddComponent<BoxCollider>();
-		go.AddComponent<UISprite>().spriteName = "shop_item";
-		Place(screen.m_ShopItemButtonPrefab.m_CostLabel.gameObject, 0, -20);
-		screen.m_ShopItemButtonPrefab.m_Lock.AddComponent<UISprite>().spriteName = "boost_slot_locked";
-		screen.m_ShopItemButtonPrefab.m_Owned.AddComponent<UISprite>().spriteName = "checkbox";
-		Place(screen.m_ShopItemButtonPrefab.m_Owned, 60, 0);
-		screen.m_ShopItemButtonPrefab.m_PurchaseWindowPrefab = s_UpgradePurchaseWindow;
+		ShopItemButton item = Prefab.Create<ShopItemButton>("ShopItemButton");
+		item.gameObject.AddComponent<BoxCollider>();
+		item.gameObject.AddComponent<UISprite>().spriteName = "shop_item";
+		Place(item.m_CostLabel.gameObject, 0, -20);
+		item.m_Lock.AddComponent<UISprite>().spriteName = "boost_slot_locked";
+		item.m_Owned.AddComponent<UISprite>().spriteName = "checkbox";
+		Place(item.m_Owned, 60, 0);
+		item.m_PurchaseWindowPrefab = s_UpgradePurchaseWindow;
+		screen.m_ShopItemButtonPrefab = item;
 		Label(root, "Title", Localization.Get("Character_Title"), 0, 320);
 		Button(root, "BackButton", screen, "OnBackButton", -560, 320);
 
