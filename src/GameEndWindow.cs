@@ -130,7 +130,7 @@ public class GameEndWindow : MonoBehaviour
 				// is then written after the loop.
 				while(pointCounter < m_GameStats.points && m_CountingPoints) 
 				{
-					pointCounter += (int)(scale * Time.deltaTime);
+					pointCounter += Mathf.Max(1, (int)(scale * Time.deltaTime));
 					
 					// Clamp so the last frame's step never shows more than the real score.
 					if(pointCounter > m_GameStats.points) 

@@ -237,12 +237,13 @@ public class TumorGridBehaviour : MonoBehaviour {
 	private List<GameObject> IceballsUsed = new List<GameObject>();
 
 	/// <summary>
-	/// Any callback still pending from an earlier boost is resolved as failed first. Slow time and
-	/// invincibility succeed at once. Destroy colour and bomb report later, after the next click on
-	/// the board.
+	/// Any callback still pending from an earlier boost is resolved as failed first, and its wait
+	/// for a click on the board is dropped. Slow time and invincibility succeed at once. Destroy
+	/// colour and bomb report later, after the next click on the board.
 	/// </summary>
 	public void Boost_Trigger( BoobRescueItem.EBoostIdentifier boost, GenericCallBackFunction callbackFunc ){
 		BoostCallback( false );
+		m_CurrentBootWaitsForClick = EBoostClickRecipients.ENone;
 		
 		m_BoostCallbackFunc = callbackFunc;
 
@@ -289,6 +290,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 		hexGrid[hexPoint].SpawnSingleBombSprite ();
 		yield return new WaitForSeconds(0.8f);
 		m_BombList.Add( hexPoint );
+		m_destroyTimer = m_destroyTimerDefault;
 		int newPoints = ExplodeBombs( 0.0f, 1 ); // Bomb clicks not eligable for pickups
 		AddPoints( newPoints );
 	}

@@ -117,7 +117,7 @@ public class TumorNodeScript : MonoBehaviour {
 		// Reset Highlight
 		ResetTweenHelper(m_TweenHighlight);
        
-        transform.rotation = new Quaternion(0,0,0,0);
+        transform.rotation = Quaternion.identity;
         transform.localScale = new Vector3(1,1,1);
 		
 		ResetTweenHelper(m_TweenDestroy);
@@ -250,8 +250,10 @@ public class TumorNodeScript : MonoBehaviour {
 		MakeMultiplier2X (false);
 		
 		Diamond.SetActive(false);
+		IsDiamond = false;
 		
 		ColorChangerGO.SetActive(false);
+		IsColorChanger = false;
 		
 		IsInfected = false;
 		FX_Infected.SetActive(false);
@@ -266,8 +268,10 @@ public class TumorNodeScript : MonoBehaviour {
 		MakeMultiplier2X (false);
 		
 		Diamond.SetActive(false);
+		IsDiamond = false;
 		
 		ColorChangerGO.SetActive(false);
+		IsColorChanger = false;
 		
 		IsInfected = false;
 		FX_Infected.SetActive(false);

@@ -60,6 +60,7 @@ public class ChainTests : GameTest
 		StartRound(Level(1, 1));
 		List<TumorCell> chain = Chain(3, Plain);
 		Assert.NotNull(chain);
+		Assert.All(chain, cell => Assert.Equal(Quaternion.identity.w, cell.m_TumorNode.transform.rotation.w));
 
 		Drag(Positions(chain));
 
