@@ -1,4 +1,4 @@
-// Issue 10: the effect scripts, the viewport camera and the pointy hex grid builder, each in a small
+// The effect scripts, the viewport camera and the pointy hex grid builder, each in a small
 // scene of its own on the stand-in engine, driven through its own Unity messages.
 using System;
 using System.Collections.Generic;

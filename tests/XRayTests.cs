@@ -1,4 +1,4 @@
-// Issue 6: the X-ray scratch puzzle through the XRay screen built from the prefabs, driven by
+// The X-ray scratch puzzle through the XRay screen built from the prefabs, driven by
 // mouse strokes and taps.
 using System.Linq;
 using UnityEngine;
