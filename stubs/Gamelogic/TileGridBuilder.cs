@@ -60,7 +60,7 @@ namespace Gamelogic.Grids
 			Func<TPoint, int> colorOf = GetColorFunc(ColorX0, ColorX1, ColorY1);
 			foreach (TPoint point in Grid)
 			{
-				GameObject cellObject = (GameObject)Instantiate(CellPrefab.gameObject);
+				GameObject cellObject = Instantiate(CellPrefab.gameObject);
 				cellObject.name = point.ToString();
 				cellObject.transform.parent = transform;
 				cellObject.transform.localPosition = Map[point];
