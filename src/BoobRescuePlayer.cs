@@ -449,10 +449,10 @@ public class BoobRescuePlayer
 		//gather data
 		m_TotalStarCount = 0;
 		
-		BoobRescueLevel[] stringArray = BoobWorld.m_instance.gameObject.GetComponentsInChildren< BoobRescueLevel >();
-		foreach( BoobRescueLevel idString in stringArray )
+		BoobRescueLevel[] levelArray = BoobWorld.m_instance.gameObject.GetComponentsInChildren< BoobRescueLevel >();
+		foreach( BoobRescueLevel level in levelArray )
 		{
-			m_TotalStarCount += idString.GetStars();
+			m_TotalStarCount += level.GetStars();
 		}
 		
 		BoobWorld.m_instance.CheckChapterRequirementsAndCalculateUnlockableLevels();
@@ -642,9 +642,9 @@ public class BoobRescuePlayer
 		SavePlayerProfile();
 	}
 	
-	public void	RemoveBoobiePoints( long add )
+	public void	RemoveBoobiePoints( long points )
 	{
-		m_BoobiePoints -= add;
+		m_BoobiePoints -= points;
 		
 		SavePlayerProfile();
 	}

@@ -502,17 +502,17 @@ public class ScratchPuzzle : MonoBehaviour
 													(int)(tumorPos.y - sizeInTextureY*0.5f),
 													(int)sizeInTextureX, (int)sizeInTextureY);
 		
-		int hiddenCount = 0;
+		int clearedCount = 0;
 		for(int ii=0;ii<colors.Length;++ii)
 		{
 			// Pixels with alpha below 0.3 count as cleared. Their share becomes the visibility.
 			if(colors[ii].a < 0.3f)
 			{
-				hiddenCount++;
+				clearedCount++;
 			}
 		}
 		
-		float visibility = ((float)hiddenCount/(float)colors.Length);
+		float visibility = ((float)clearedCount/(float)colors.Length);
 		mood.tumorVisibility = visibility;
 		if(visibility > MinPercentageVisible)
 		{

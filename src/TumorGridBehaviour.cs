@@ -222,7 +222,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 		EBomb
 	}
 
-	private EBoostClickRecipients m_CurrentBootWaitsForClick = EBoostClickRecipients.ENone;
+	private EBoostClickRecipients m_CurrentBoostWaitsForClick = EBoostClickRecipients.ENone;
 
 	private GenericCallBackFunction m_BoostCallbackFunc = null;
 
@@ -243,7 +243,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 	/// </summary>
 	public void Boost_Trigger( BoobRescueItem.EBoostIdentifier boost, GenericCallBackFunction callbackFunc ){
 		BoostCallback( false );
-		m_CurrentBootWaitsForClick = EBoostClickRecipients.ENone;
+		m_CurrentBoostWaitsForClick = EBoostClickRecipients.ENone;
 		
 		m_BoostCallbackFunc = callbackFunc;
 
@@ -296,7 +296,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 	}
 
 	private void Boost_Bomb(){
-		m_CurrentBootWaitsForClick = EBoostClickRecipients.EBomb;
+		m_CurrentBoostWaitsForClick = EBoostClickRecipients.EBomb;
 	}
 
 	private void Boost_Invincibility(){
@@ -366,7 +366,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 	}
 
 	private void Boost_DestroyColor(){
-		m_CurrentBootWaitsForClick = EBoostClickRecipients.EDestroyColor;
+		m_CurrentBoostWaitsForClick = EBoostClickRecipients.EDestroyColor;
 	}
 
 	private void BoostCallback(bool val){
@@ -1045,8 +1045,8 @@ public class TumorGridBehaviour : MonoBehaviour {
 
 	private void UpdateBoosts(){
 		UpdateBoost_SlowTime();
-		if( Input.GetMouseButtonDown( 0 ) && m_CurrentBootWaitsForClick != EBoostClickRecipients.ENone ){
-			switch( m_CurrentBootWaitsForClick ){
+		if( Input.GetMouseButtonDown( 0 ) && m_CurrentBoostWaitsForClick != EBoostClickRecipients.ENone ){
+			switch( m_CurrentBoostWaitsForClick ){
 			case EBoostClickRecipients.EDestroyColor:{
 				BoostDestroyColor_OnClick();
 			}
@@ -1058,7 +1058,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 			default:
 				break;
 			}
-			m_CurrentBootWaitsForClick = EBoostClickRecipients.ENone;
+			m_CurrentBoostWaitsForClick = EBoostClickRecipients.ENone;
 		}
 	}
 
