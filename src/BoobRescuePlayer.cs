@@ -135,16 +135,11 @@ public class BoobRescuePlayer
 		m_BoostStatus.Add( new BoostStatus() );
 		m_BoostStatus.Add( new BoostStatus() );
 
-		bool b;
+		m_BoostStatus[0].bUnlocked = ( PlayerPrefs.GetInt( "boostbutton_1_unlocked", 0) > 0 ) ? true : false;
 		
-		b = ( PlayerPrefs.GetInt( "boostbutton_1_unlocked", 0) > 0 ) ? true : false;
-		m_BoostStatus[0].bUnlocked = b;
-		
-		b = ( PlayerPrefs.GetInt( "boostbutton_2_unlocked", 0) > 0 ) ? true : false;
-		m_BoostStatus[1].bUnlocked = b;
+		m_BoostStatus[1].bUnlocked = ( PlayerPrefs.GetInt( "boostbutton_2_unlocked", 0) > 0 ) ? true : false;
 
-		b = ( PlayerPrefs.GetInt( "boostbutton_3_unlocked", 0) > 0 ) ? true : false;
-		m_BoostStatus[2].bUnlocked = b;
+		m_BoostStatus[2].bUnlocked = ( PlayerPrefs.GetInt( "boostbutton_3_unlocked", 0) > 0 ) ? true : false;
 
 
 		// The selected boost is saved as the enum's int value. If no list entry has that

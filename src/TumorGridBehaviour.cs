@@ -1204,7 +1204,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 		bool moved = false;
 
 		// Ring count for the default 11 x 8 grid: max(11, 8) / 2 + 1 = 6 rings.
-		int maxRingCount = (int)(Mathf.Max( (int)gridDimensions.x, (int)gridDimensions.y )/ 2) + 1;
+		int maxRingCount = Mathf.Max( (int)gridDimensions.x, (int)gridDimensions.y )/ 2 + 1;
 		do{
 			moved = false;
 			FlatHexPoint center = new FlatHexPoint( (int)tumorStart.x, (int)tumorStart.y ); //This is hardcoded and this is bad...
@@ -1491,7 +1491,6 @@ public class TumorGridBehaviour : MonoBehaviour {
 	/// </summary>
 	private FlatHexPoint GetCellUnderMouse()
 	{
-		FlatHexPoint p;
 		Vector3 mousePosAsWorld = NGUITools.FindCameraForLayer (this.root.gameObject.transform.parent.gameObject.layer).ScreenToWorldPoint( Input.mousePosition );
 		mousePosAsWorld = root.gameObject.transform.parent.worldToLocalMatrix.MultiplyPoint3x4(mousePosAsWorld);
 		mousePosAsWorld.z = 499;
@@ -1501,8 +1500,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 			DebugMouseGO.transform.position = mousePosAsWorld;
 		}
 
-		p = map.RawWorldToGrid(mousePosAsWorld);
-		return p;
+		return map.RawWorldToGrid(mousePosAsWorld);
 	}
 
 
@@ -1514,7 +1512,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 	private void GrowTumor()
 	{
 
-		int maxRingCount = (int)(Mathf.Max( (int)gridDimensions.x, (int)gridDimensions.y )/ 2) + 1;
+		int maxRingCount = Mathf.Max( (int)gridDimensions.x, (int)gridDimensions.y )/ 2 + 1;
 
 		FlatHexPoint center = new FlatHexPoint( (int)tumorStart.x, (int)tumorStart.y ); //This is hardcoded and this is bad...
 		// The start cell is assumed to be inside the grid. If it were outside, IsCellFree would
@@ -1636,8 +1634,7 @@ public class TumorGridBehaviour : MonoBehaviour {
 	}
 
 	private FlatHexPoint GetRandomDirection( FlatHexPoint startPoint ){
-		FlatHexPoint newPoint = GetDirectionalPoint(Random.Range(0, 6), startPoint);
-		return newPoint;
+		return GetDirectionalPoint(Random.Range(0, 6), startPoint);
 	}
 
 	// Returns the neighbouring point in the given direction
